@@ -91,5 +91,16 @@ namespace SERV_EMAIL.My
 				return Conversions.ToBoolean(this["LOGERRORS_ONLY"]);
 			}
 		}
+
+		[ApplicationScopedSetting]
+		[DebuggerNonUserCode]
+		[DefaultSettingValue("5")]
+		public int TIMER_INTERVALL
+		{
+			get
+			{
+				return Conversions.ToInteger(this["TIMER_INTERVALL"]);
+			}
+		}
 	}
 }

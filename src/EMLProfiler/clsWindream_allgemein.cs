@@ -1,0 +1,6 @@
+namespace DigitalData.EMLProfiler
+{
+	public class clsWindream_allgemein
+	{
+	}
+}
