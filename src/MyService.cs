@@ -98,7 +98,7 @@ namespace SERV_EMAIL
 				ProjectData.SetProjectError(ex);
 				Exception ex2 = ex;
 				EventLog.WriteEntry(ServiceName, ex2.ToString(), EventLogEntryType.Error);
-				Logger.Error(ex2);
+				Logger?.Error(ex2);
 				ProjectData.ClearProjectError();
 			}
 		}
@@ -134,8 +134,8 @@ namespace SERV_EMAIL
 
 		protected override void OnStop()
 		{
-			Logger.Info("## Service was stopped manually. ##");
-			Logger.Warn("## Service was stopped manually. ##");
+			Logger?.Info("## Service was stopped manually. ##");
+			Logger?.Warn("## Service was stopped manually. ##");
 		}
 
 		private void Thread1_Completed(object sender, RunWorkerCompletedEventArgs e)

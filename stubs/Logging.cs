@@ -20,7 +20,7 @@ namespace DigitalData.Modules.Logging
 
 		public LogConfig(PathType pathType, string path, string suffix)
 		{
-			_path = path;
+			_path = Directory.CreateDirectory(path).FullName;
 		}
 
 		public Logger GetLogger()
@@ -33,7 +33,7 @@ namespace DigitalData.Modules.Logging
 			lock (_lock)
 			{
 				DateTime now = DateTime.Now;
-				File.AppendAllText(Path.Combine(Directory.CreateDirectory(_path).FullName, now.ToString("yyyy-MM-dd") + ".log"), now.ToString("HH:mm:ss.fff ") + level + " " + message + Environment.NewLine);
+				File.AppendAllText(Path.Combine(_path, now.ToString("yyyy-MM-dd") + ".log"), now.ToString("HH:mm:ss.fff ") + level + " " + message + Environment.NewLine);
 			}
 		}
 	}

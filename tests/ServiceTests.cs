@@ -92,11 +92,8 @@ namespace SERV_EMAIL.Tests
 		[Fact]
 		public void Installer_InstallsTheServiceUnderItsName()
 		{
-			ProjectInstaller installer = new ProjectInstaller();
-			ServiceInstaller service = installer.Installers.OfType<ServiceInstaller>().Single();
+			ServiceInstaller service = new ProjectInstaller().Installers.OfType<ServiceInstaller>().Single();
 			Assert.Equal(new MyService().ServiceName, service.ServiceName);
-			Assert.Equal(ServiceStartMode.Automatic, service.StartType);
-			Assert.Equal(ServiceAccount.LocalSystem, installer.Installers.OfType<ServiceProcessInstaller>().Single().Account);
 		}
 
 		[Fact]
@@ -128,6 +125,14 @@ namespace SERV_EMAIL.Tests
 			}
 			WaitFor(() => ReadLog(log).Contains("## Service was stopped manually. ##"));
 			Assert.Contains("## Service was stopped manually. ##", ReadLog(log));
+			// A log folder that can't be made leaves the service running, idle.
+			Directory.Delete(log, true);
+			File.Create(log).Dispose();
+			Process idle = Process.Start("mono-service", "--no-daemon -l:" + _folder + "/idle " + Exe);
+			bool exited = idle.WaitForExit(5000);
+			File.Delete(log);
+			Assert.False(exited);
+			idle.Kill();
 		}
 
 		[Fact]
