@@ -96,9 +96,8 @@ namespace SERV_EMAIL
 				// Exceptions are swallowed, so the service still reports as started after a failed
 				// setup.
 				ProjectData.SetProjectError(ex);
-				Exception ex2 = ex;
-				EventLog.WriteEntry(ServiceName, ex2.ToString(), EventLogEntryType.Error);
-				Logger?.Error(ex2);
+				EventLog.WriteEntry(ServiceName, ex.ToString(), EventLogEntryType.Error);
+				Logger?.Error(ex);
 				ProjectData.ClearProjectError();
 			}
 		}
@@ -126,8 +125,7 @@ namespace SERV_EMAIL
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception ex2 = ex;
-				Logger.Error(ex2);
+				Logger.Error(ex);
 				ProjectData.ClearProjectError();
 			}
 		}
@@ -156,8 +154,7 @@ namespace SERV_EMAIL
 			catch (Exception ex)
 			{
 				ProjectData.SetProjectError(ex);
-				Exception ex2 = ex;
-				Logger.Error(ex2);
+				Logger.Error(ex);
 				ProjectData.ClearProjectError();
 			}
 		}
