@@ -119,8 +119,8 @@ namespace SERV_EMAIL
 				bool debug = false;
 				Logger.Info("## running thread......");
 				// A new worker is built for each pass, so no state carries over between passes.
-				clsWorker clsWorker = new DigitalData.EMLProfiler.clsWorker(MyLogger, MySettingsProperty.Settings.MyConnectionString, 0, MySettingsProperty.Settings.FB_DATASOURCE, MySettingsProperty.Settings.FB_DATABASE, MySettingsProperty.Settings.FB_USER, MySettingsProperty.Settings.FB_PW, "");
-				clsWorker.Start_WorkingProfiles(debug);
+				clsWorker worker = new clsWorker(MyLogger, MySettingsProperty.Settings.MyConnectionString, 0, MySettingsProperty.Settings.FB_DATASOURCE, MySettingsProperty.Settings.FB_DATABASE, MySettingsProperty.Settings.FB_USER, MySettingsProperty.Settings.FB_PW, "");
+				worker.Start_WorkingProfiles(debug);
 			}
 			catch (Exception ex)
 			{
