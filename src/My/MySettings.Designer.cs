@@ -11,7 +11,7 @@ namespace SERV_EMAIL.My
 	[EditorBrowsable(EditorBrowsableState.Advanced)]
 	internal sealed class MySettings : ApplicationSettingsBase
 	{
-		private static MySettings defaultInstance = (MySettings)global::System.Configuration.ApplicationSettingsBase.Synchronized((global::System.Configuration.SettingsBase)new global::SERV_EMAIL.My.MySettings());
+		private static MySettings defaultInstance = (MySettings)global::System.Configuration.ApplicationSettingsBase.Synchronized(new global::SERV_EMAIL.My.MySettings());
 
 		public MySettings()
 		{
